@@ -107,7 +107,7 @@ namespace API2020Interface
 
     public class IMFactoryClass
     {
-        public object NewSpec(ClassIdSpec id) { return id == ClassIdSpec.CLSID_SPEC_2020_GETDATA ? new IMSpecGetData() : null; }
+        public object NewSpec(ClassIdSpec id) { return new IMSpecGetData(); }
     }
 
     public class IMSpecGetData
