@@ -79,7 +79,7 @@ namespace API2020Interface
         /// <summary>Delivers the notification to each target whose filter has its ID.</summary>
         public void Deliver(IMTransactionContext transaction)
         {
-            foreach (MNotificationParams param in m_registered.ToList())
+            foreach (MNotificationParams param in m_registered)
                 if (param.NotificationFilter.IsSet(transaction.NotificationId))
                     param.Target.Notify(transaction);
         }

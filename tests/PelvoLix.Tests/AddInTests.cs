@@ -1,4 +1,3 @@
-using System.Linq;
 using API2020Interface;
 using Tech2020.AddIns;
 using Xunit;
