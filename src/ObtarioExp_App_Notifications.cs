@@ -116,6 +116,7 @@ namespace PelvoLix
             // Shown modally, so the export finishes or is cancelled before the notification
             // handler returns.
             frmDlg.ShowDialog();
+            frmDlg.Dispose();
         }
 
         bool ValidAIMLicense()

@@ -160,11 +160,13 @@ namespace PelvoLix
         {
             try
             {
-                WebClient fileTransferClient = new WebClient();
-                fileTransferClient.Credentials = new NetworkCredential(sUserName, sPassword);
-                // The server's response bytes are not examined, so any upload that raises no
-                // WebException counts as success.
-                byte[] bytesRecClient = fileTransferClient.UploadFile(m_sWebserviceURL, sFilePath);  
+                using (WebClient fileTransferClient = new WebClient())
+                {
+                    fileTransferClient.Credentials = new NetworkCredential(sUserName, sPassword);
+                    // The server's response bytes are not examined, so any upload that raises no
+                    // WebException counts as success.
+                    byte[] bytesRecClient = fileTransferClient.UploadFile(m_sWebserviceURL, sFilePath);  
+                }
             }
             catch (WebException ex)
             {
