@@ -185,7 +185,7 @@ namespace PelvoLix
                     iXmlDoc.Load(strGeometicFile);
                     if (iXmlDoc.SelectSingleNode("Report/Standard") != null)
                     {
-                        string strStandardNode = iXmlDoc.SelectSingleNode("Report/Standard").OuterXml.ToString();
+                        string strStandardNode = iXmlDoc.SelectSingleNode("Report/Standard").OuterXml;
 
                         if (strStandardNode.Length > 0)
                         {

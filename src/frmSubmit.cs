@@ -82,8 +82,8 @@ namespace PelvoLix
                 docGetData.Save(sFileName);
                 AppendToLogFile("XML saved to disk", iLogPath);
 
-                string sUserName = txtUsername.Text.ToString().Trim();
-                string sPassword = txtPassword.Text.ToString().Trim();
+                string sUserName = txtUsername.Text.Trim();
+                string sPassword = txtPassword.Text.Trim();
 
                 // Credentials are written back only after a successful upload, so a failed attempt
                 // leaves the stored values unchanged.
@@ -165,7 +165,7 @@ namespace PelvoLix
                     fileTransferClient.Credentials = new NetworkCredential(sUserName, sPassword);
                     // The server's response bytes are not examined, so any upload that raises no
                     // WebException counts as success.
-                    byte[] bytesRecClient = fileTransferClient.UploadFile(m_sWebserviceURL, sFilePath);  
+                    fileTransferClient.UploadFile(m_sWebserviceURL, sFilePath);
                 }
             }
             catch (WebException ex)
@@ -191,7 +191,7 @@ namespace PelvoLix
             {
                 nodeSelected = docGetData.SelectSingleNode(XmlNodeName);
                 if (nodeSelected != null)
-                    strReturnValue = nodeSelected.InnerText.ToString();
+                    strReturnValue = nodeSelected.InnerText;
             }
 
             return strReturnValue;
