@@ -138,8 +138,8 @@ namespace PelvoLix
             if (GetXmlParamStr(ref sXmlParam))
             {
                 IMApp app = Global.App;
-                IMFactoryClass iMFactoryClass = app.GetMFactoryClass(FACTORY_TYPE.MF2020_EXPORT);
-                IMSpecGetData pGetDataSpec = (IMSpecGetData)iMFactoryClass.NewSpec(ClassIdSpec.CLSID_SPEC_2020_GETDATA);
+                IMFactoryClass pExportFactory = app.GetMFactoryClass(FACTORY_TYPE.MF2020_EXPORT);
+                IMSpecGetData pGetDataSpec = (IMSpecGetData)pExportFactory.NewSpec(ClassIdSpec.CLSID_SPEC_2020_GETDATA);
                 pGetDataSpec.SetParam(sXmlParam);
                 doc.GetSpec(pGetDataSpec);
 
@@ -174,18 +174,18 @@ namespace PelvoLix
             if (!m_sDataPath.EndsWith("\\"))
                 m_sDataPath += "\\";
 
-            string strGeometicFile = m_sDataPath + "Config\\Obtario\\InputParameter.xml";
+            string strInputParameterFile = m_sDataPath + "Config\\Obtario\\InputParameter.xml";
 
             string strErrorMsg = string.Empty;
             try
             {
-                XmlDocument iXmlDoc = new XmlDocument();
-                if (iXmlDoc != null)
+                XmlDocument xmlDoc = new XmlDocument();
+                if (xmlDoc != null)
                 {
-                    iXmlDoc.Load(strGeometicFile);
-                    if (iXmlDoc.SelectSingleNode("Report/Standard") != null)
+                    xmlDoc.Load(strInputParameterFile);
+                    if (xmlDoc.SelectSingleNode("Report/Standard") != null)
                     {
-                        string strStandardNode = iXmlDoc.SelectSingleNode("Report/Standard").OuterXml;
+                        string strStandardNode = xmlDoc.SelectSingleNode("Report/Standard").OuterXml;
 
                         if (strStandardNode.Length > 0)
                         {
@@ -201,7 +201,7 @@ namespace PelvoLix
                         strErrorMsg = m_rm.GetString("STANDARD_NODE_NOT_FOUND");
                         MessageBox.Show(strErrorMsg, m_sTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
-                    iXmlDoc = null;
+                    xmlDoc = null;
                 }
                 else
                 {

@@ -60,12 +60,12 @@ namespace PelvoLix
         {
             // m_sExportPath is expected to end with a separator, since the log name and the XML
             // file name are appended to it directly.
-            string iLogPath = m_sExportPath + "Log_Obtario.log";
+            string sLogPath = m_sExportPath + "Log_Obtario.log";
 
             try
             {
                 XmlDocument docGetData = new XmlDocument();
-                AppendToLogFile("Loading XML string", iLogPath);
+                AppendToLogFile("Loading XML string", sLogPath);
                 docGetData.LoadXml(m_sXml);
 
                 //Get Doc Name For File name
@@ -77,10 +77,10 @@ namespace PelvoLix
                     sFileName = sFileName.Remove(iDotIndex);
                 sFileName = sFileName + ".xml";  //make xml file name same as drawing name
                 sFileName = m_sExportPath + sFileName;
-                AppendToLogFile("Saving XML to file", iLogPath);
-                AppendToLogFile(sFileName, iLogPath);
+                AppendToLogFile("Saving XML to file", sLogPath);
+                AppendToLogFile(sFileName, sLogPath);
                 docGetData.Save(sFileName);
-                AppendToLogFile("XML saved to disk", iLogPath);
+                AppendToLogFile("XML saved to disk", sLogPath);
 
                 string sUserName = txtUsername.Text.Trim();
                 string sPassword = txtPassword.Text.Trim();
@@ -89,7 +89,7 @@ namespace PelvoLix
                 // leaves the stored values unchanged.
                 if (this.UploadFile(sFileName, sUserName, sPassword))
                 {
-                    AppendToLogFile("The XML file was successfully uploaded to webserver", iLogPath);
+                    AppendToLogFile("The XML file was successfully uploaded to webserver", sLogPath);
                     this.SetAppSettings(sUserName, sPassword);
                 }
 
@@ -201,11 +201,11 @@ namespace PelvoLix
         /// <summary>
         /// Writes nothing unless debug is on, and each message opens, appends and closes the file.
         /// </summary>
-        void AppendToLogFile(string sLogMsg, string iLogPath)
+        void AppendToLogFile(string sLogMsg, string sLogPath)
         {
             if (m_bDebug)
             {
-                using (System.IO.StreamWriter file = new System.IO.StreamWriter(iLogPath, true))
+                using (System.IO.StreamWriter file = new System.IO.StreamWriter(sLogPath, true))
                 {
                     file.WriteLine(sLogMsg);
                 }
